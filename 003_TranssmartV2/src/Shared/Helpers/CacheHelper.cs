@@ -1,0 +1,32 @@
+using System;
+using System.Runtime.Caching;
+
+namespace TranssmartV2.Shared.Helpers
+{
+    public static class CacheHelper
+    {
+        private static MemoryCache _cache = new MemoryCache("TranssmartV2");
+
+        public static T GetCachedObject<T>(string key) where T : class
+        {
+            var cacheObject = _cache.Get(key) as T;
+            return cacheObject;
+        }
+
+        public static void StoreCacheObject(string key, object value)
+        {
+            if (!string.IsNullOrWhiteSpace(key) && value != null)
+            {
+                // Absolute expiry: an entry stored at 10:00 UTC is gone at 10:30 however often it
+                // is read.
+                _cache.Set(key, value, new DateTimeOffset(DateTime.UtcNow.AddMinutes(30)));
+            }
+        }
+
+        public static void ClearCache()
+        {
+            // Replaces the instance instead of removing keys; the old cache is not disposed.
+            _cache = new MemoryCache("TranssmartV2");
+        }
+    }
+}
