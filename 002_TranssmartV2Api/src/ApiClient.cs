@@ -19,10 +19,12 @@ using TranssmartV2.Api.Models.Rates;
 using TranssmartV2.Api.Models.ResultObject;
 using TranssmartV2.Api.Models.Shipments;
 using TranssmartV2.Extensions;
+using TranssmartV2.Shared;
 using TranssmartV2.Shared.Helpers;
 using Wms.RemotingObjects.ShippingLayers;
 using Wms.RemotingObjects.ShippingLayers.Exceptions;
 using Wms.RemotingObjects.ExtensionMethods;
+using Shipment = TranssmartV2.Api.Models.Shipments.Shipment;
 
 namespace TranssmartV2.Api
 {

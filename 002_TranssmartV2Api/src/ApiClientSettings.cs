@@ -1,4 +1,3 @@
-using TranssmartV2.Api.Enum;
 using TranssmartV2.Api.Interfaces;
 
 namespace TranssmartV2.Api

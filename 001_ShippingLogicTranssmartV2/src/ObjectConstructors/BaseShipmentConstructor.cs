@@ -160,7 +160,7 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
         /// entries. It throws ShipperFatalException when no dispatch locations come back or a
         /// configured location id has no match.
         /// </summary>
-        public static List<Address> CreateAddresses(Shipment shipment, V2Settings settings, Shipper shipper)
+        public static List<Address> CreateAddresses(Wms.RemotingObjects.ShippingLayers.Shipment shipment, V2Settings settings, Shipper shipper)
         {
             // The false argument is passed to the cached dispatch location lookup.
             var apiLocations = new CachedObjectHelper(settings).GetDispatchLocations(false);

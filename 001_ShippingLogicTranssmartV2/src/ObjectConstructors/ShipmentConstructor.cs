@@ -13,12 +13,12 @@ using TranssmartV2.Api.Models.Account.DispatchLocations;
 using TranssmartV2.Api.Models.Shipments;
 using TranssmartV2.Extensions;
 
-using DangerousGoodsInformation = TranssmartV2.Api.Models.Shipments.DangerousGoodsInformation;
-using ShipmentPackage = TranssmartV2.Api.Models.Shipments.ShipmentPackage;
-using Shipment = TranssmartV2.Api.Models.Shipments.Shipment;
-
 namespace ShippingLogic.TranssmartV2.ObjectConstructors
 {
+    using DangerousGoodsInformation = global::TranssmartV2.Api.Models.Shipments.DangerousGoodsInformation;
+    using ShipmentPackage = global::TranssmartV2.Api.Models.Shipments.ShipmentPackage;
+    using Shipment = global::TranssmartV2.Api.Models.Shipments.Shipment;
+
     /// <summary>
     /// This class contains code dealing with the creation of shipments.
     /// </summary>

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 
@@ -12,6 +14,16 @@ namespace TranssmartV2.Extensions
         public static bool HasAny<TSource>(this IEnumerable<TSource> source)
         {
             return source != null && source.Any();
+        }
+
+        /// <summary>
+        /// The [Description] text of an enum member, or its name where it has none.
+        /// </summary>
+        public static string GetStringValue(this Enum value)
+        {
+            var field = value.GetType().GetField(value.ToString());
+            var description = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+            return description?.Description ?? value.ToString();
         }
     }
 }
