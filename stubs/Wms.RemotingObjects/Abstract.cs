@@ -90,7 +90,8 @@ namespace Wms.RemotingObjects.ShippingLayers.Abstract
         private void WriteValues(Dictionary<string, string> values)
         {
             if (string.IsNullOrEmpty(InitInfo?.SettingsFile)) return;
-            File.WriteAllLines(InitInfo.SettingsFile, values.Select(v => v.Key + "=" + v.Value));
+            var comments = File.Exists(InitInfo.SettingsFile) ? File.ReadAllLines(InitInfo.SettingsFile).Where(l => l.StartsWith("#")) : new string[0];
+            File.WriteAllLines(InitInfo.SettingsFile, comments.Concat(values.Select(v => v.Key + "=" + v.Value)).ToList());
         }
     }
 
