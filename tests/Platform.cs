@@ -39,6 +39,9 @@ namespace BackEnd.Tests
         public static Shipper NewShipper(FilePrintQueue queue = null, params string[] settings) =>
             Initialize(new Shipper(queue ?? NewQueue(), new LicenseOptions()), NewSettingsFile(Url.Value, settings));
 
+        public static Shipper NewShipperAt(string url) =>
+            Initialize(new Shipper(NewQueue(), new LicenseOptions()), NewSettingsFile(url));
+
         /// <summary>A copy of the host stand-in's settings file pointing at the given platform URL.</summary>
         public static string NewSettingsFile(string url = null, params string[] settings)
         {
