@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using Host;
 using ShippingLogic.TranssmartV2;
 using TranssmartServer;
@@ -64,13 +63,8 @@ namespace BackEnd.Tests
         /// <summary>Waits until the queue holds the given number of jobs (they arrive on the thread pool).</summary>
         public static void WaitForJobs(FilePrintQueue queue, int count)
         {
-            for (var i = 0; i < 100 && queue.Count < count; i++) Thread.Sleep(100);
-            Assert(queue.Count == count, $"expected {count} print jobs, got {queue.Count}");
-        }
-
-        private static void Assert(bool condition, string message)
-        {
-            if (!condition) throw new Xunit.Sdk.XunitException(message);
+            queue.WaitFor(count);
+            Xunit.Assert.Equal(count, queue.Count);
         }
 
         private static string FindRoot()

@@ -37,6 +37,13 @@ namespace Host
 
         public int Count => Volatile.Read(ref _count);
 
+        /// <summary>Waits up to ten seconds until the queue holds the given number of jobs; false when it does not.</summary>
+        public bool WaitFor(int count)
+        {
+            for (var wait = 0; wait < 100 && Count < count; wait++) Thread.Sleep(100);
+            return Count >= count;
+        }
+
         public void AddPrintJob(AddPrintJob printJob)
         {
             var number = Interlocked.Increment(ref _count);
@@ -160,8 +167,7 @@ namespace Host
                 Console.WriteLine($"  document {document.DocumentType}, {document.Document.Length} bytes");
 
             // DocumentPrinter queues its jobs on the thread pool: one for the labels, one per document.
-            var expected = jobsBefore + (shipment.Packages.Any(p => p.Label != null) ? 1 : 0) + shipment.Documents.Count;
-            for (var wait = 0; wait < 100 && queue.Count < expected; wait++) Thread.Sleep(100);
+            queue.WaitFor(jobsBefore + (shipment.Packages.Any(p => p.Label != null) ? 1 : 0) + shipment.Documents.Count);
             lock (queue.Files)
                 foreach (var printed in queue.Files.Skip(jobsBefore))
                     Console.WriteLine($"  printed {printed} ({new FileInfo(printed).Length} bytes)");
