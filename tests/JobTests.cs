@@ -4,6 +4,7 @@ using System.Text;
 using Host;
 using ShippingLogic.TranssmartV2;
 using ShippingLogic.TranssmartV2.Helpers;
+using TranssmartV2.Api;
 using TranssmartV2.Shared.Helpers;
 using Wms.RemotingObjects.DataFlow;
 using Xunit;
@@ -163,6 +164,29 @@ namespace BackEnd.Tests
             Assert.Null(CacheHelper.GetCachedObject<object>(Constants.CacheBookingProfiles));
             Assert.Equal(3, shipper.GetServiceLevels(out _));
             Assert.NotNull(CacheHelper.GetCachedObject<object>(Constants.CacheBookingProfiles));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task ClientLibraryLooksUpListsOneDispatchLocationAndTheHistory()
+        {
+            var url = Platform.Start(null);
+            var client = new ApiClient(new ApiClientSettings("DEMO01", "demo-user", "demo-password", url));
+
+            var carriers = (await client.GetCarriersAsync()).Select(c => c.Value).ToList();
+            Assert.Equal(new[] { "PNL", "DSV" }, carriers.Select(c => c.Code));
+            Assert.Equal(new[] { false, true }, carriers.Select(c => c.LocationSelect));
+            Assert.Equal("NEXTDAY", (await client.GetServiceLevelTimesAsync()).Single(t => t.Value.IsDefault).Value.Code);
+            Assert.Equal("NEIGHBOUR", (await client.GetServiceLevelOthersAsync()).Single(o => o.Value.IsDefault).Value.Code);
+            Assert.Equal(new[] { "CC01", "CC02" }, (await client.GetCostCentersAsync()).Select(c => c.Value.Code));
+            Assert.Equal(new[] { "BOX", "EUROPALLET", "ENVELOPE" }, (await client.GetPackagesAsync()).Select(p => p.Value.Code));
+
+            var location = await client.GetDispatchLocationAsync("LOC2");
+            Assert.Equal("Finance Office Utrecht", location.Name);
+            Assert.Equal("invoices@example.nl", location.Contact.Email);
+
+            var shipment = Program.NewShipment(Platform.NewShipperAt(url), Platform.Sample);
+            Assert.True(shipment.Process(new DataFlowObject<ProcessShipmentArgs>()).Success);
+            Assert.Equal(shipment.Reference, (await client.GetHistoricShipments(0, 20)).Single().Reference);
         }
     }
 }
