@@ -43,29 +43,29 @@ namespace Wms.RemotingObjects.ShippingLayers.Abstract
         }
 
         /// <summary>Loads every public field of the settings from the settings file.</summary>
-        protected void OnGetSettings(SystemSettings settings)
-        {
-            foreach (var field in SettingFields(settings)) OnGetSettingMember(field, settings);
-        }
+        protected void OnGetSettings(SystemSettings settings) => Load(settings, SettingFields(settings));
 
         /// <summary>Saves every public field of the settings to the settings file.</summary>
-        protected void OnSaveSettings(SystemSettings settings)
+        protected void OnSaveSettings(SystemSettings settings) => Save(settings, SettingFields(settings));
+
+        protected void OnGetSettingMember(FieldInfo field, SystemSettings settings) => Load(settings, new[] { field });
+
+        protected void OnSaveSettingMember(FieldInfo field, SystemSettings settings) => Save(settings, new[] { field });
+
+        /// <summary>Reads the settings file once and sets the fields it holds a value for.</summary>
+        private void Load(SystemSettings settings, IEnumerable<FieldInfo> fields)
         {
             var values = ReadValues();
-            foreach (var field in SettingFields(settings)) values[field.Name] = Format(field.GetValue(settings));
-            WriteValues(values);
+            foreach (var field in fields)
+                if (values.TryGetValue(field.Name, out var text))
+                    field.SetValue(settings, Convert.ChangeType(text, field.FieldType, CultureInfo.InvariantCulture));
         }
 
-        protected void OnGetSettingMember(FieldInfo field, SystemSettings settings)
-        {
-            if (ReadValues().TryGetValue(field.Name, out var text))
-                field.SetValue(settings, Convert.ChangeType(text, field.FieldType, CultureInfo.InvariantCulture));
-        }
-
-        protected void OnSaveSettingMember(FieldInfo field, SystemSettings settings)
+        /// <summary>Puts the fields' values among the file's other values and writes the file once.</summary>
+        private void Save(SystemSettings settings, IEnumerable<FieldInfo> fields)
         {
             var values = ReadValues();
-            values[field.Name] = Format(field.GetValue(settings));
+            foreach (var field in fields) values[field.Name] = Format(field.GetValue(settings));
             WriteValues(values);
         }
 
