@@ -25,8 +25,10 @@ namespace TranssmartV2.Shared.Helpers
 
         public static void ClearCache()
         {
-            // Replaces the instance instead of removing keys; the old cache is not disposed.
+            // Replaces the instance instead of removing keys, and disposes the old one.
+            var oldCache = _cache;
             _cache = new MemoryCache("TranssmartV2");
+            oldCache.Dispose();
         }
     }
 }
