@@ -49,6 +49,10 @@ namespace BackEnd.Tests
         public void DefaultSettingsComeFromThePlatform()
         {
             Assert.Equal("nl-NL", Platform.NewShipper().DefaultSettings.Language);
+
+            var unknownAccount = Platform.NewShipper(null, "TranssmartV2CustomerId=DEMO99");
+            unknownAccount.ClearCache();
+            Assert.Null(unknownAccount.DefaultSettings);
         }
 
         [Fact]
@@ -106,7 +110,7 @@ namespace BackEnd.Tests
 
             var document = Assert.Single(shipment.Documents);
             Assert.Equal(TranCon.Printing.Interface.DocumentTypeEnum.Pdf, document.DocumentType);
-            Platform.WaitForJobs(queue, 2);
+            Assert.Equal(2, queue.Count);
             var labels = File.ReadAllBytes(queue.Files.Single(f => f.EndsWith(".zpl")));
             Assert.Equal(shipment.Packages.Sum(p => p.Label.Length), labels.Length);
 

@@ -25,13 +25,18 @@ namespace BackEnd.Tests
         /// <summary>Starts another platform stand-in, on the given account file, and gives its URL.</summary>
         public static string Start(string accountFile)
         {
+            var server = new PlatformServer(accountFile);
+            server.Start(FreePort());
+            return server.BaseUrl.TrimEnd('/');
+        }
+
+        public static int FreePort()
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var server = new PlatformServer(accountFile);
-            server.Start(port);
-            return server.BaseUrl.TrimEnd('/');
+            return port;
         }
 
         /// <summary>A new shipper on a fresh settings file; each extra line "NAME=VALUE" overrides a setting.</summary>
@@ -59,13 +64,6 @@ namespace BackEnd.Tests
 
         public static FilePrintQueue NewQueue() =>
             new FilePrintQueue(Path.Combine(Path.GetTempPath(), "backend-prints-" + Guid.NewGuid().ToString("N")));
-
-        /// <summary>Waits until the queue holds the given number of jobs (they arrive on the thread pool).</summary>
-        public static void WaitForJobs(FilePrintQueue queue, int count)
-        {
-            queue.WaitFor(count);
-            Xunit.Assert.Equal(count, queue.Count);
-        }
 
         private static string FindRoot()
         {

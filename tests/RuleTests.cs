@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using Host;
 using Newtonsoft.Json.Linq;
 using ShippingLogic.TranssmartV2;
@@ -11,6 +13,8 @@ using TranssmartV2.Api.Models.ResultObject;
 using TranssmartV2.Api.Models.Shipments;
 using TranssmartV2.Shared;
 using Wms.RemotingObjects.DataFlow;
+using Wms.RemotingObjects.DocumentQueue;
+using Wms.RemotingObjects.Printing;
 using Wms.RemotingObjects.ShippingLayers;
 using Xunit;
 using Shipment = ShippingLogic.TranssmartV2.Shipment;
@@ -113,7 +117,7 @@ namespace BackEnd.Tests
             Assert.True(shipment.Process(new DataFlowObject<ProcessShipmentArgs>()).Success);
 
             Assert.All(shipment.Packages, p => Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(p.Label, 0, 4)));
-            Platform.WaitForJobs(queue, 2);
+            Assert.Equal(2, queue.Count);
             var merged = queue.Files.Single(f => f.Contains("ShippingLabel") && f.EndsWith(".pdf"));
             using (var document = PdfSharp.Pdf.IO.PdfReader.Open(merged, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
                 Assert.Equal(2, document.PageCount);
@@ -133,10 +137,27 @@ namespace BackEnd.Tests
             Assert.Contains("Third party invoicing address is not specified.",
                 Errors(SampleWith(Platform.NewShipper(null, "TranssmartV2UseThirdPartyInvoicing=True", "TranssmartV2UseThirdPartyAddressId="), d => { })));
             Assert.Contains("Service is null.", Errors(SampleWith(Platform.NewShipper(), d => d["service"] = "NONE")));
+
+            foreach (var (jobType, documents) in new[] { ("PrintJobTypeShippingLabel", "package"), ("PrintJobTypeTranssmartDocument", "shipment") })
+            {
+                var offline = Platform.Initialize(new Shipper(new OfflinePrinter { JobType = jobType }, new LicenseOptions()), Platform.NewSettingsFile());
+                Assert.Contains($"Could not print the {documents} documents.", Errors(SampleWith(offline, d => { })));
+            }
+        }
+
+        /// <summary>A print queue that is offline for one job type.</summary>
+        private class OfflinePrinter : IAddPrintJob
+        {
+            public string JobType;
+
+            public void AddPrintJob(AddPrintJob printJob)
+            {
+                if (printJob.JobType == JobType) throw new IOException("The printer is offline.");
+            }
         }
 
         [Fact]
-        public void ErrorResultKeepsReferencesAndCompleteTitlesBeforeValidationErrors()
+        public async System.Threading.Tasks.Task ErrorResultKeepsReferencesAndCompleteTitlesBeforeValidationErrors()
         {
             var result = new ApiResultObject<List<Book>>
             {
@@ -151,6 +172,28 @@ namespace BackEnd.Tests
             };
 
             Assert.Equal(new[] { "Reference: R1", "T2 - D2", "f1 - m1" }, new ApiClient(new ApiClientSettings()).HandleErrorResult(result));
+
+            // A gateway in front of the platform that answers the booking with its own error page.
+            var url = $"http://127.0.0.1:{Platform.FreePort()}/";
+            using (var gateway = new HttpListener { Prefixes = { url } })
+            {
+                gateway.Start();
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    while (true)
+                    {
+                        var context = gateway.GetContext();
+                        var login = context.Request.Url.AbsolutePath == "/login";
+                        var body = Encoding.UTF8.GetBytes(login ? "{\"token\":\"gateway\"}" : "<html><body>Bad Gateway</body></html>");
+                        context.Response.StatusCode = login ? 200 : 502;
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                });
+                var client = new ApiClient(new ApiClientSettings("DEMO01", "demo-user", "demo-password", url.TrimEnd('/')));
+                var booked = await client.BookShipmentsAsync(new List<TranssmartV2.Api.Models.Shipments.Shipment> { new TranssmartV2.Api.Models.Shipments.Shipment() });
+                Assert.Equal(new[] { "502 Bad Gateway - <html><body>Bad Gateway</body></html>" }, client.HandleErrorResult(booked));
+            }
         }
 
         [Fact]

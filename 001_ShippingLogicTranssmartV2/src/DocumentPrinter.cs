@@ -89,9 +89,8 @@ namespace ShippingLogic.TranssmartV2
                 // fatal exception below.
                 documentType = ConvertFileFormat(packageDocuments.First().FileFormat);
 
-                // The job is queued on a background task and not awaited, so a failure inside
-                // AddPrintJob or in merging runs on that task and is not caught by this catch
-                // block; only errors raised before the task starts reach it.
+                // The job runs on a background task that is waited on, so a failure inside
+                // AddPrintJob or in merging reaches this catch block with its own message.
                 Task.Run
                 (
                     () => _printer
@@ -142,7 +141,7 @@ namespace ShippingLogic.TranssmartV2
                                 }
                             }
                         )
-                );
+                ).GetAwaiter().GetResult();
             }
             catch (Exception e)
             {
@@ -171,8 +170,8 @@ namespace ShippingLogic.TranssmartV2
             foreach (var shipmentDocument in shipmentDocuments)
                 try
                 {
-                    // Each iteration captures its own shipmentDocument, so every queued job gets
-                    // its own data even though the tasks run after the loop moves on.
+                    // Each job is waited on before the loop moves on, so a failure in AddPrintJob
+                    // reaches the catch block below.
                     Task.Run
                     (
                         () => _printer
@@ -226,7 +225,7 @@ namespace ShippingLogic.TranssmartV2
                                     }
                                 }
                             )
-                    );
+                    ).GetAwaiter().GetResult();
                 }
                 catch (Exception e)
                 {

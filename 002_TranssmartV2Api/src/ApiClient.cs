@@ -174,9 +174,16 @@ namespace TranssmartV2.Api
             // or no token. The result then has neither Value nor ErrorResponse set.
             if (rsp != null)
             {
-                // Assumes a non-200 body is JSON in the ErrorResponse shape. Any other body makes
-                // deserialization throw.
-                resultObj.ErrorResponse = JsonConvert.DeserializeObject<ErrorResponse>(rsp.Content, GetJsonSerializerSettings());
+                // A non-200 body is read as JSON in the ErrorResponse shape. Any other body, such
+                // as a server's error page, becomes one detail with the status and the body.
+                try
+                {
+                    resultObj.ErrorResponse = JsonConvert.DeserializeObject<ErrorResponse>(rsp.Content, GetJsonSerializerSettings());
+                }
+                catch (JsonException)
+                {
+                    resultObj.ErrorResponse = new ErrorResponse { Details = { new ErrorDetail { ErrorTitle = $"{(int)rsp.StatusCode} {rsp.StatusDescription}", ErrorDescription = rsp.Content } } };
+                }
             }
 
             return resultObj;
@@ -189,7 +196,7 @@ namespace TranssmartV2.Api
         /// <returns>ResultObject{Shipment}.</returns>
         public async Task<Shipment> GetShipmentAsync(string reference)
         {
-            return await ExecuteGetRequestAsync<Shipment>($"{Settings.ApiVersion}/shipments/{Settings.Account}/{reference}");
+            return await ExecuteGetRequestAsync<Shipment>($"{Settings.ApiVersion}/shipments/{Settings.Account}/{Uri.EscapeDataString(reference)}");
         }
 
         /// <summary>
@@ -199,8 +206,8 @@ namespace TranssmartV2.Api
         /// <returns>True on success.</returns>
         public async Task<bool> CancelShipmentAsync(string reference)
         {
-            // The reference goes into the query string without URL encoding.
-            var request = new RestRequest($"{Settings.ApiVersion}/shipments/{Settings.Account}?reference={reference}", Method.DELETE);
+            // The reference goes into the query string URL-encoded.
+            var request = new RestRequest($"{Settings.ApiVersion}/shipments/{Settings.Account}?reference={Uri.EscapeDataString(reference)}", Method.DELETE);
             var rsp = await ExecuteRequestAsync(request);
             // Any status except 200, including a 204, counts as failure.
             return rsp != null && rsp.StatusCode == HttpStatusCode.OK;
@@ -215,7 +222,7 @@ namespace TranssmartV2.Api
         {
             // The rawJob=true query parameter is part of the resource string, so it is sent on
             // every call.
-            return await ExecuteGetRequestAsync<List<Print>>($"{Settings.ApiVersion}/prints/{Settings.Account}/{reference}?rawJob=true");
+            return await ExecuteGetRequestAsync<List<Print>>($"{Settings.ApiVersion}/prints/{Settings.Account}/{Uri.EscapeDataString(reference)}?rawJob=true");
         }
 
         /// <summary>
@@ -352,9 +359,8 @@ namespace TranssmartV2.Api
             };
 
             var response = await ExecuteRequestAsync(request);
-            // Unlike the other calls, a non-200 response is still parsed as settings, so an error
-            // body may be turned into a result.
-            if (response == null)
+            // As with the other calls, only a 200 response is parsed as settings.
+            if (response == null || response.StatusCode != HttpStatusCode.OK)
             {
                 return null;
             }
@@ -551,8 +557,8 @@ namespace TranssmartV2.Api
         /// <summary>
         /// Valid API settings.
         /// </summary>
-        private bool IsValidUserData => !string.IsNullOrWhiteSpace(Settings.Username) ||
-                        !string.IsNullOrWhiteSpace(Settings.Account) ||
+        private bool IsValidUserData => !string.IsNullOrWhiteSpace(Settings.Username) &&
+                        !string.IsNullOrWhiteSpace(Settings.Account) &&
                         !string.IsNullOrWhiteSpace(Settings.Password);
 
         /// <summary>

@@ -37,13 +37,6 @@ namespace Host
 
         public int Count => Volatile.Read(ref _count);
 
-        /// <summary>Waits up to ten seconds until the queue holds the given number of jobs; false when it does not.</summary>
-        public bool WaitFor(int count)
-        {
-            for (var wait = 0; wait < 100 && Count < count; wait++) Thread.Sleep(100);
-            return Count >= count;
-        }
-
         public void AddPrintJob(AddPrintJob printJob)
         {
             var number = Interlocked.Increment(ref _count);
@@ -166,8 +159,6 @@ namespace Host
             foreach (var document in shipment.Documents)
                 Console.WriteLine($"  document {document.DocumentType}, {document.Document.Length} bytes");
 
-            // DocumentPrinter queues its jobs on the thread pool: one for the labels, one per document.
-            queue.WaitFor(jobsBefore + (shipment.Packages.Any(p => p.Label != null) ? 1 : 0) + shipment.Documents.Count);
             lock (queue.Files)
                 foreach (var printed in queue.Files.Skip(jobsBefore))
                     Console.WriteLine($"  printed {printed} ({new FileInfo(printed).Length} bytes)");

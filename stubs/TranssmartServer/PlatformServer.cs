@@ -111,7 +111,7 @@ namespace TranssmartServer
 
         private Reply Route(HttpListenerRequest request, string body)
         {
-            var path = request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
+            var path = request.RawUrl.Split('?')[0].Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
             var method = request.HttpMethod;
 
             if (path.Length == 1 && path[0] == "login" && method == "GET") return Login(request.Headers["Authorization"]);

@@ -154,7 +154,7 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
                 var existingReference = additionalReferences.FirstOrDefault(e => e.Type.Equals(customerReference.Key));
                 if (existingReference != null)
                 {
-                    existingReference.Value = customerReference.Value;
+                    existingReference.Value = CreateAdditionalReference(customerReference.Key, customerReference.Value).Value;
                     continue;
                 }
                 additionalReferences.Add(CreateAdditionalReference(customerReference.Key, customerReference.Value));
