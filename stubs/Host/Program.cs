@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using ShippingLogic.TranssmartV2;
 using Wms.RemotingObjects.DataFlow;
@@ -25,7 +24,6 @@ namespace Host
     public class FilePrintQueue : IAddPrintJob
     {
         private readonly string _folder;
-        private int _count;
 
         public FilePrintQueue(string folder)
         {
@@ -35,18 +33,18 @@ namespace Host
 
         public List<string> Files { get; } = new List<string>();
 
-        public int Count => Volatile.Read(ref _count);
+        public int Count => Files.Count;
 
         public void AddPrintJob(AddPrintJob printJob)
         {
-            var number = Interlocked.Increment(ref _count);
+            var number = Files.Count + 1;
             var reference = printJob.Attributes != null && printJob.Attributes.TryGetValue("ShipmentReference", out var r) ? r : "";
             var name = Path.Combine(_folder, $"{DateTime.Now:HHmmss}-{number:D3}-{printJob.JobType}-{reference}");
             var extension = printJob.DocumentType == DocumentTypeEnum.Pdf ? ".pdf" : ".zpl";
             File.WriteAllBytes(name + extension, printJob.DocumentSource.GetData());
             File.WriteAllLines(name + ".txt", new[] { "Label=" + printJob.Label, "JobType=" + printJob.JobType, "DocumentType=" + printJob.DocumentType }
                 .Concat(printJob.Attributes?.Select(a => $"{a.Key}={a.Value}") ?? Enumerable.Empty<string>()));
-            lock (Files) Files.Add(name + extension);
+            Files.Add(name + extension);
         }
     }
 
@@ -159,9 +157,8 @@ namespace Host
             foreach (var document in shipment.Documents)
                 Console.WriteLine($"  document {document.DocumentType}, {document.Document.Length} bytes");
 
-            lock (queue.Files)
-                foreach (var printed in queue.Files.Skip(jobsBefore))
-                    Console.WriteLine($"  printed {printed} ({new FileInfo(printed).Length} bytes)");
+            foreach (var printed in queue.Files.Skip(jobsBefore))
+                Console.WriteLine($"  printed {printed} ({new FileInfo(printed).Length} bytes)");
         }
 
         /// <summary>NewShipment filled from a JSON file: its fields, packages made with NewPackage, and
