@@ -42,19 +42,19 @@ namespace ShippingLogic.TranssmartV2
             {
                 // Starts at 0 EUR; packages without a cash currency are skipped, and the currency
                 // of the last counted package wins, so mixed currencies are summed under one code.
-                var chargeMock = new Charge(0.0M, "EUR", string.Empty);
+                var totalCashAmount = new Charge(0.0M, "EUR", string.Empty);
                 if (Packages.IsNullOrEmpty())
-                    return chargeMock;
+                    return totalCashAmount;
 
                 foreach (var p in Packages)
                 {
                     if (string.IsNullOrEmpty(p.CashCurrency))
                         continue;
 
-                    chargeMock.Amount += p.CashAmount;
-                    chargeMock.CurrencyCode = p.CashCurrency.ToUpper();
+                    totalCashAmount.Amount += p.CashAmount;
+                    totalCashAmount.CurrencyCode = p.CashCurrency.ToUpper();
                 }
-                return chargeMock;
+                return totalCashAmount;
             }
         }
 

@@ -377,7 +377,7 @@ namespace TranssmartV2.Api
 
         #endregion
 
-        #region Distance
+        #region Rates
 
         /// <summary>
         /// Calculates shipment rates.

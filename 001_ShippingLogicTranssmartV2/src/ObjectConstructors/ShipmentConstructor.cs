@@ -57,7 +57,7 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
             {
                 // The shipment's service must be the platform-specific service type; any other
                 // service type, or none, stops the booking as fatal.
-                if (!(shipment.Service is Service transsmartShipment))
+                if (!(shipment.Service is Service transsmartService))
                 {
                     throw new ShipperFatalException("Service is null.");
                 }
@@ -78,18 +78,18 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
                     Inbound = false,
                     SpotPrice = 0.00M,
                     Loadmeters = 0.00M,
-                    MailType = transsmartShipment.MailType,
-                    Incoterms = string.IsNullOrWhiteSpace(transsmartShipment.IncoTerms) ? TranssmartSettings.TranssmartV2DeliveryConditionId : transsmartShipment.IncoTerms,
-                    Carrier = transsmartShipment.CarrierCode,
-                    CostCenter = transsmartShipment.CostCenter,
+                    MailType = transsmartService.MailType,
+                    Incoterms = string.IsNullOrWhiteSpace(transsmartService.IncoTerms) ? TranssmartSettings.TranssmartV2DeliveryConditionId : transsmartService.IncoTerms,
+                    Carrier = transsmartService.CarrierCode,
+                    CostCenter = transsmartService.CostCenter,
                     PickupTime = shipment.PickupStartDateTime.ToString("HH:mm"),
                     PickupDate = shipment.PickupStartDateTime.Date,
                     Addresses = CreateAddresses(shipment, TranssmartSettings, TranssmartShipper),
                     NumberOfPackages = shipment.Packages.Count,
-                    ServiceLevelTime = transsmartShipment.ServiceLevelCode,
+                    ServiceLevelTime = transsmartService.ServiceLevelCode,
                     Instruction = shipment.Notes ?? string.Empty,
                     Packages = CreatePackages<ShipmentPackage>(shipment.Packages),
-                    ServiceLevelOther = transsmartShipment.ServiceLevelOther,
+                    ServiceLevelOther = transsmartService.ServiceLevelOther,
                     Service = TranssmartSettings.TranssmartV2PackageContent,
                     AdditionalReferences = CreateShipmentAdditionalReferences(shipment),
                     Value = shipment.Value,
@@ -148,16 +148,16 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
             var additionalReferences = CreateAdditionalReferences(shipment.OrderReferences);
             additionalReferences.Add(CreateAdditionalReference(Constants.AdditionalReferenceTypeOther, CalculateHash(shipment)));
 
-            foreach (var customerReference in shipment.CustomReferences)
+            foreach (var customReference in shipment.CustomReferences)
             {
                 // Type matching uses string.Equals and is therefore case-sensitive.
-                var existingReference = additionalReferences.FirstOrDefault(e => e.Type.Equals(customerReference.Key));
+                var existingReference = additionalReferences.FirstOrDefault(e => e.Type.Equals(customReference.Key));
                 if (existingReference != null)
                 {
-                    existingReference.Value = CreateAdditionalReference(customerReference.Key, customerReference.Value).Value;
+                    existingReference.Value = CreateAdditionalReference(customReference.Key, customReference.Value).Value;
                     continue;
                 }
-                additionalReferences.Add(CreateAdditionalReference(customerReference.Key, customerReference.Value));
+                additionalReferences.Add(CreateAdditionalReference(customReference.Key, customReference.Value));
             }
             return additionalReferences;
         }
