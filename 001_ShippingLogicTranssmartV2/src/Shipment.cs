@@ -197,7 +197,7 @@ namespace ShippingLogic.TranssmartV2
 
                     var rateShipments = services.Select(service => rateShipmentConstructor.CreateShipment(this, service as Service)).ToList();
 
-                    var apiClient = Helper.GetApiClient(Shipper.GetSettingsDirect() as V2Settings);
+                    var apiClient = Helper.GetApiClient(v2Settings);
                     var rateShipmentResponseList = Task.Run(() => apiClient.CalculateRatesAsync(rateShipments)).Result;
 
                     if (!rateShipmentResponseList.IsNullOrEmpty())

@@ -32,18 +32,13 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
             var shipmentPackages = new List<T>();
             if (packages.HasAny())
             {
-                shipmentPackages.AddRange(packages.Select((package, i) =>
+                shipmentPackages.AddRange(packages.Select((package, i) => new T
                 {
-                    var shipmentPackage = new T
-                    {
-                        LineNo = i,
-                        Quantity = 1,
-                        StackHeight = 0,
-                        PackageType = CreatePackageType(package, package.Dimensions),
-                        Measurements = CreateMeasurements(package.Dimensions, package.Weight),
-                    };
-
-                    return shipmentPackage;
+                    LineNo = i,
+                    Quantity = 1,
+                    StackHeight = 0,
+                    PackageType = CreatePackageType(package, package.Dimensions),
+                    Measurements = CreateMeasurements(package.Dimensions, package.Weight),
                 }));
             }
 
@@ -175,11 +170,9 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
             var sendAddress = apiLocations.FirstOrDefault(e => e.Id == settings.TranssmartV2SenderAddressId)
                 ?? throw new ShipperFatalException("Sender address is not specified.");
 
-            var sendRequest = ConstructSendAddress(sendAddress, shipment.SendAddress);
-
             var addresses = new List<Address>
             {
-                sendRequest,
+                ConstructSendAddress(sendAddress, shipment.SendAddress),
                 new Address
                 {
                     Name = shipment.Name,
@@ -257,7 +250,7 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
         /// </summary>
         private static Address ConstructSendAddress(DispatchLocation apiAddress, Wms.RemotingObjects.ShippingLayers.Address addressOnShipment)
         {
-            var sendRequest = new Address
+            return new Address
             {
                 Type = Constants.AddressTypeSend,
                 Name = apiAddress.Name,
@@ -275,8 +268,6 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
                 EoriNumber = addressOnShipment?.EoriNumber ?? apiAddress.EoriNumber,
                 VatNumber = addressOnShipment?.VatNumber ?? apiAddress.VatNumber,
             };
-
-            return sendRequest;
         }
     }
 }

@@ -176,22 +176,17 @@ namespace ShippingLogic.TranssmartV2.ObjectConstructors
                 var listOfPackages = new List<T>();
                 if (packages.HasAny())
                 {
-                    listOfPackages.AddRange(packages.Select((package, i) =>
+                    listOfPackages.AddRange(packages.Select((package, i) => new T
                     {
-                        var shipmentPackage = new T
-                        {
-                            LineNo = i,
-                            Quantity = 1,
-                            StackHeight = 0,
-                            ShipmentLineId = package.OuterReference,
-                            Measurements = CreateMeasurements(package.Dimensions, package.Weight, "KG", decimal.Zero, null),
-                            DangerousGoodsInformation = new DangerousGoodsInformation { DangerousGoods = CreateDangerousGoods(package.DangerousItems) },
-                            PackageType = CreatePackageType(package, package.Dimensions),
-                            DeliveryNoteInfo = new DeliveryNote { DeliveryNoteLines = CreateDeliveryNoteLines(package as Package, i), DeliveryNoteId = package.OrderReferences.PackageSlipNumbersAsString },
-                            References = CreatePackageAdditionalReferences(package.OrderReferences)
-                        };
-
-                        return shipmentPackage;
+                        LineNo = i,
+                        Quantity = 1,
+                        StackHeight = 0,
+                        ShipmentLineId = package.OuterReference,
+                        Measurements = CreateMeasurements(package.Dimensions, package.Weight, "KG", decimal.Zero, null),
+                        DangerousGoodsInformation = new DangerousGoodsInformation { DangerousGoods = CreateDangerousGoods(package.DangerousItems) },
+                        PackageType = CreatePackageType(package, package.Dimensions),
+                        DeliveryNoteInfo = new DeliveryNote { DeliveryNoteLines = CreateDeliveryNoteLines(package as Package, i), DeliveryNoteId = package.OrderReferences.PackageSlipNumbersAsString },
+                        References = CreatePackageAdditionalReferences(package.OrderReferences)
                     }));
                 }
 

@@ -9,8 +9,7 @@ namespace TranssmartV2.Shared.Helpers
 
         public static T GetCachedObject<T>(string key) where T : class
         {
-            var cacheObject = _cache.Get(key) as T;
-            return cacheObject;
+            return _cache.Get(key) as T;
         }
 
         public static void StoreCacheObject(string key, object value)
